@@ -1,0 +1,35 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class scrollpass : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
+{
+    public ScrollRect MainScroll;
+
+
+    public void OnBeginDrag(PointerEventData eventData)
+    {
+        MainScroll.OnBeginDrag(eventData);
+    }
+
+
+
+    public void OnDrag(PointerEventData eventData)
+    {
+        MainScroll.OnDrag(eventData);
+    }
+
+
+
+    public void OnEndDrag(PointerEventData eventData)
+    {
+        MainScroll.OnEndDrag(eventData);
+    }
+
+
+    public void OnScroll(PointerEventData data)
+    {
+        MainScroll.OnScroll(data);
+    }
+
+}

@@ -434,7 +434,7 @@ public class dbUser : MonoBehaviour {
                       		sProduct = globals.sDepartment;
                       	}
               		
-              	sReportURL = globals.sReportingServer 
+              	sReportURL = globals.sReporting 
               		+ "/get_ref/" + globals.sSettingsLicCode.Substring(0,20)
               		+ "/" + globals.GetUserKey() 
               		+ "/" + globals.sSettingsUserCode
@@ -462,7 +462,7 @@ public class dbUser : MonoBehaviour {
 
 
               		sendData = GetUploadData(iLastview);
-              		sReportURL = globals.sReportingServer + "/upload/" + globals.sSettingsUserCode;
+              		sReportURL = globals.sReporting + "/upload/" + globals.sSettingsUserCode;
 
               	Debug.Log("reporting server:" + sReportURL);
 

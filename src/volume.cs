@@ -58,7 +58,7 @@ public class volume : MonoBehaviour
 			{
 				globals.bMute=tglMuteP.isOn;
 			}
-			if(DeviceOrientation.LandscapeRight==globals.Orientation)
+			if(DeviceOrientation.LandscapeLeft==globals.Orientation)
 			{
 				globals.bMute=tglMuteBig.isOn;
 			}

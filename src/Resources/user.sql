@@ -1,0 +1,3 @@
+CREATE TABLE tbl_settings (lic TEXT, userkey TEXT, timing INTEGER, groups INTEGER, favourites TEXT, owntime1 TEXT, owntime2 TEXT, owntime3 TEXT, owntime4 TEXT, owntime5 TEXT, owntime6 TEXT, owntime7 TEXT, owntime8 TEXT, owntimes INTEGER, firsttime INTEGER, language INTEGER, random INTEGER, volume INTEGER, pgmstate INTEGER, randompos INTEGER, nextview INTEGER);
+INSERT INTO tbl_settings VALUES ('nolic', 'nokey', 60, 1, '', '9.00', '10.00', '11.00', '12.00', '13.00', '14.00', '15.00', '16.00', 1, 1, 2, 2, 700, 0, 0, 0);
+CREATE TABLE tbl_views (timestamp INTEGER, video INTEGER, status INTEGER, userkey TEXT);

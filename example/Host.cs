@@ -103,6 +103,7 @@ namespace Mivilor
 					((MonoBehaviour)c).StartCoroutine((IEnumerator)result);
 					result = "started";
 				}
+				Engine.Frame();
 				return sType + "." + sMethod + "(" + string.Join(", ", sArgList) + ")" + (typeof(void) == mi.ReturnType ? "" : " -> " + result);
 			}
 			throw new ArgumentException("no method " + sType + "." + sMethod + " taking " + sArgList.Length + " arguments");

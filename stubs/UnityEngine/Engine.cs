@@ -19,6 +19,7 @@ namespace UnityEngine
 		internal static List<Behaviour> lBehaviours = new List<Behaviour>();
 		internal static List<Coroutine> lCoroutines = new List<Coroutine>();
 		internal static long lFrame;
+		static readonly Dictionary<Tuple<Type, string>, MethodInfo> dMethods = new Dictionary<Tuple<Type, string>, MethodInfo>();
 		static bool bRunning;
 
 		public static bool bQuit { get; internal set; }
@@ -220,7 +221,12 @@ namespace UnityEngine
 
 		static void Call(Behaviour b, string sMethod, params object[] args)
 		{
-			MethodInfo mi = b.GetType().GetMethod(sMethod, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			MethodInfo mi;
+			Tuple<Type, string> key = Tuple.Create(b.GetType(), sMethod);
+			if (!dMethods.TryGetValue(key, out mi))
+			{
+				mi = dMethods[key] = b.GetType().GetMethod(sMethod, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			}
 			if (null == mi || mi.GetParameters().Length != args.Length)
 			{
 				return;

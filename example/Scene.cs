@@ -101,6 +101,9 @@ namespace Mivilor
 				Fill(c);
 			}
 
+			// shown only when a newer version is published
+			Get<upgrade>().goUpdateIcon.SetActive(false);
+
 			// one validator for each time field of settings
 			settings set = Get<settings>();
 			for (int i = 0; i < sTimeFields.Length; i++)

@@ -17,6 +17,7 @@ public sealed class App : IDisposable
 	public Host host;
 	readonly IDisposable server;
 	readonly StringWriter swOut = new StringWriter();
+	readonly TextWriter twOut;
 	readonly TextWriter twConsole = Console.Out;
 	// the scripts' static state as a new process has it
 	static readonly Dictionary<FieldInfo, object> dStatics = new Dictionary<FieldInfo, object>();
@@ -53,7 +54,8 @@ public sealed class App : IDisposable
 			server = VendorServer.Server.Start(iPort, Path.Combine(sData, "server"));
 			Environment.SetEnvironmentVariable("MIVILOR_SERVER", "http://127.0.0.1:" + iPort);
 		}
-		Console.SetOut(swOut);
+		twOut = TextWriter.Synchronized(swOut);
+		Console.SetOut(twOut);
 		Start();
 	}
 

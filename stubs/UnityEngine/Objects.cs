@@ -34,7 +34,7 @@ namespace UnityEngine
 			{
 				goOriginal = ((Component)(Object)original).gameObject;
 			}
-			GameObject goCopy = goOriginal.CloneTree(parent);
+			GameObject goCopy = goOriginal.CloneTree(parent, goOriginal.name + "(Clone)");
 			if (original is GameObject)
 			{
 				return goCopy as T;
@@ -141,9 +141,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal GameObject CloneTree(Transform parent)
+		internal GameObject CloneTree(Transform parent, string sCopyName)
 		{
-			GameObject goCopy = new GameObject(name + "(Clone)");
+			GameObject goCopy = new GameObject(sCopyName);
 			goCopy.bActiveSelf = bActiveSelf;
 			goCopy.transform.parent = parent;
 			foreach (Component c in lComponents)
@@ -159,7 +159,7 @@ namespace UnityEngine
 			}
 			foreach (Transform child in transform.lChildren.ToArray())
 			{
-				child.gameObject.CloneTree(goCopy.transform);
+				child.gameObject.CloneTree(goCopy.transform, child.gameObject.name);
 			}
 			return goCopy;
 		}

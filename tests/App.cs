@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using Mivilor;
 using UnityEngine;
 
@@ -37,10 +38,14 @@ public sealed class App : IDisposable
 		}
 	}
 
+	[DllImport("libc")]
+	static extern int setenv(string sName, string sValue, int iOverwrite);
+
 	public App(bool bServer = false)
 	{
 		Environment.SetEnvironmentVariable("MIVILOR_DATA", sData);
-		Environment.SetEnvironmentVariable("PLUGINTEST_LOG", Path.Combine(sData, "plugintest.log"));
+		// the native plugin reads the process environment itself
+		setenv("PLUGINTEST_LOG", Path.Combine(sData, "plugintest.log"), 1);
 		Environment.SetEnvironmentVariable("MIVILOR_SERVER", null);
 		Environment.SetEnvironmentVariable("MIVILOR_SCREEN", null);
 		if (bServer)
@@ -53,6 +58,8 @@ public sealed class App : IDisposable
 			File.WriteAllText(Path.Combine(sData, "server", "latest", "macos.txt"), "3.7.0 www.vendor.example/download");
 			server = VendorServer.Server.Start(iPort, Path.Combine(sData, "server"));
 			Environment.SetEnvironmentVariable("MIVILOR_SERVER", "http://127.0.0.1:" + iPort);
+			// the first answer of a new server is slow: not in a test's game time
+			new System.Net.Http.HttpClient().GetStringAsync("http://127.0.0.1:" + iPort + "/latest/macos.txt").Wait();
 		}
 		twOut = TextWriter.Synchronized(swOut);
 		Console.SetOut(twOut);

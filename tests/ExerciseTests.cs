@@ -1,0 +1,107 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// jobs 8-12: settings, programs, favourites, exercise player, help
+public class ExerciseTests
+{
+	static int Views(App app, int iStatus)
+	{
+		return (int)app.Get<dbUser>().dbManager.QueryGeneric("select count(*) as n from tbl_views where status = " + iStatus).rows[0]["n"];
+	}
+
+	[Fact]
+	public void SettingsAreSavedAndShownAgainAtTheNextStart()
+	{
+		using (App app = App.Licensed(2))
+		{
+			app.Run("set settings/tglTiming60 off", "set settings/tglTiming30 on", "call settings SettingsChange");
+			app.Run("set settings/txtTimingBegin 7.30", "set settings/txtTimingEnd 25.00", "wait 1");
+			Assert.Equal("7.30", globals.sSettingsTimingBegin);
+			Assert.Equal("17.00", globals.sSettingsTimingEnd);
+			app.Start();
+			app.Run("wait 1", "call MenuHandler select 2", "wait 1");
+			Assert.Equal(30, globals.iSettingsTiming);
+			Assert.Contains("on", app.Run("get settings/tglTiming30"));
+			Assert.Contains("\"7.30\"", app.Run("get settings/txtTimingBegin"));
+			app.Run("call settings changeEmail", "wait 1");
+			Assert.Contains("[lrRegister]", app.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void ProgramsListTheGroupAndDownloadItsVideos()
+	{
+		using (App app = App.Licensed(3, true))
+		{
+			app.Run("call exloader LoadImages 2", "call exloader hoverButtonsOn 3");
+			Assert.Contains("\"" + parser.Txt("EX_201") + "\"", app.Run("get ExLabel1"));
+			Assert.Contains("(hidden)", app.Run("get exButton16"));
+			Assert.Equal(203, globals.iSelectedVideo);
+			Assert.Contains("(active)", app.Run("get exButton3Play"));
+			app.Run("call exloader exClick 1", "wait 60");
+			Assert.Equal(14, Directory.GetFiles(app.sData, "2*.mp4").Length);
+			Assert.Contains("GET /data/3.7/216_", app.Printed());
+			Assert.Contains("(hidden)", app.Run("get imgDownload1"));
+			app.Run("call exloader ScrollReset", "call exloader ShowFavourites False");
+			Assert.True(globals.bFavouritesView);
+			Assert.Contains("(hidden)", app.Run("get exButton1"));
+		}
+	}
+
+	[Fact]
+	public void FavouriteIsAddedShownAndRemoved()
+	{
+		using (App app = App.Licensed(3))
+		{
+			app.Run("call exloader hoverButtonsOn 2", "call favourites FavSelected", "wait 1");
+			Assert.Contains("(active)", app.Run("get exiconhandler/btnRmFav"));
+			Assert.Contains("(hidden)", app.Run("get exiconhandler/btnAddFav"));
+			app.Run("call exloader ShowFavourites False");
+			Assert.Contains("\"" + parser.Txt("EX_102") + "\" (active)", app.Run("get ExLabel1"));
+			Assert.Equal("102", app.Get<dbUser>().dbManager.QueryGeneric("select favourites from tbl_settings").rows[0]["favourites"]);
+			app.Run("call favourites FavSelected", "call exloader RefreshFavourites", "wait 1");
+			Assert.Equal(0, globals.iFavCount);
+			Assert.Contains("(hidden)", app.Run("get exButton1"));
+		}
+	}
+
+	[Fact]
+	public void PlayManyPlaysThreeRandomExercisesAndLogsTheirViews()
+	{
+		using (App app = App.Licensed(4, true))
+		{
+			int iFirst = globals.iSelectedVideo;
+			Assert.Contains(iFirst, globals.iRandomPool);
+			app.Run("call gui_play_multiple Right", "call gui_play_multiple Play", "call MenuHandler select 7", "call vplayer SetPlayerState 1");
+			Assert.Contains("(active)", app.Run("get vplayer/goDownloading"));
+			app.Run("wait 20");
+			Assert.Equal(3, Views(app, 1));
+			Assert.True(File.Exists(Path.Combine(app.sData, iFirst + ".mp4")));
+			Assert.False(app.Get<vplayer>().player.isPlaying);
+			globals.bGuiSmallScreen = true;
+			app.Get<volume>().tglMuteBig.isOn = true;
+			app.Run("call volume MuteClick");
+			Assert.True(globals.bMute);
+			Assert.Equal(0f, app.Get<volume>().aSourceSpeak.volume);
+		}
+	}
+
+	[Fact]
+	public void HelpVideoPlaysWithSubtitlesFromTheSrtDatabase()
+	{
+		using (App app = App.Licensed(6, true))
+		{
+			app.Get<dbSrt>().dbManager.QueryGeneric("insert into tbl_srt values (0, 2, 0, 100000, 'Sit up straight')");
+			Assert.Contains("\"" + parser.Txt("_HELP_1") + "\"", app.Run("get translator_help/txtHelp1"));
+			app.Run("call helpPlayer SetPlayerState 1", "wait 2");
+			Assert.True(File.Exists(Path.Combine(app.sData, "002_high.mp4")));
+			Assert.Contains("\"Sit up straight\"", app.Run("get helpPlayer/txtSrt"));
+			app.Run("set helpPlayer/sldVolume 0.5", "call helpPlayer SaveVolume", "wait 5");
+			Assert.Equal(500, PlayerPrefs.GetInt("HelpVolume"));
+			Assert.Contains("\"\"", app.Run("get helpPlayer/txtSrt"));
+			Assert.Contains("(active)", app.Run("get helpPlayer/goText"));
+		}
+	}
+}

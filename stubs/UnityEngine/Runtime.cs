@@ -70,6 +70,7 @@ namespace UnityEngine
 				return;
 			}
 			Engine.SendToAll("OnApplicationQuit");
+			PlayerPrefs.Save();
 			Engine.SendToAll("OnDestroy");
 			Engine.bQuit = true;
 		}

@@ -151,6 +151,11 @@ namespace Mivilor
 					GameObject goLayer;
 					fi.SetValue(c, dLayers.TryGetValue(fi.Name, out goLayer) ? goLayer : Child(c.gameObject, fi.Name));
 				}
+				else if (typeof(Sprite) == type)
+				{
+					// missing art: a blank picture named after the field
+					fi.SetValue(c, new Sprite { name = fi.Name });
+				}
 				else if (typeof(Transform).IsAssignableFrom(type))
 				{
 					fi.SetValue(c, Child(c.gameObject, fi.Name).transform);

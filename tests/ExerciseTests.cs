@@ -40,6 +40,8 @@ public class ExerciseTests
 			Assert.Contains("(hidden)", app.Run("get exButton16"));
 			Assert.Equal(203, globals.iSelectedVideo);
 			Assert.Contains("(active)", app.Run("get exButton3Play"));
+			app.Run("wait 0.1");
+			Assert.Equal("exGuideImage_Sit_Stand", app.Get<exinstructions>().imgTarget.sprite.name);
 			app.Run("call exloader exClick 1", "wait 60");
 			Assert.Equal(14, Directory.GetFiles(app.sData, "2*.mp4").Length);
 			Assert.Contains("GET /data/3.7/216_", app.Printed());

@@ -40,6 +40,7 @@ public class ScreenTests
 			Assert.True(app.Get<gui_toggle_mirror>().tglTarget.isOn);
 			Assert.True(app.Get<toggleHider>().GetComponent<UnityEngine.UI.Image>().enabled);
 			Assert.Equal(Color.black.ToString(), app.Get<buttonTextChanger>().txt.color.ToString());
+			Assert.Equal("imgSource" + DateTime.Now.Month, app.Get<bg>().imgBg.sprite.name);
 			Assert.False(app.Get<Tooltip>().gameObject.activeSelf);
 			app.Run("call Tooltip TooltipShow", "call btnSync setOn", "call tglActivate SetSelected");
 			Assert.True(app.Get<Tooltip>().gameObject.activeSelf);

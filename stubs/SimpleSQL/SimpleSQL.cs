@@ -44,8 +44,6 @@ namespace SimpleSQL
 
 		public string DatabasePath()
 		{
-			if (schemaFile == null)
-				throw new InvalidOperationException("SimpleSQLManager: schemaFile is not set");
 			return Application.persistentDataPath + "/" + schemaFile.name + ".db";
 		}
 
@@ -69,9 +67,7 @@ namespace SimpleSQL
 			{
 				try
 				{
-					Execute(tmpConn, "PRAGMA journal_mode=MEMORY; PRAGMA synchronous=OFF;", null);
 					Execute(tmpConn, schemaFile.text, null);
-					Execute(tmpConn, "PRAGMA synchronous=FULL;", null);
 				}
 				catch
 				{

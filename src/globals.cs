@@ -250,9 +250,13 @@ public static class globals
 				{
 					continue;
 				}
-				for (int iEx = 1; GetExNumberSub(iGroup, iEx) != 1999; iEx++)
+				for (int iEx = 1; iEx < 100; iEx++)
 				{
 					int iExNumber = GetExNumberSub(iGroup, iEx);
+					if (1999 == iExNumber)
+					{
+						break;
+					}
 					if (4 == iPositions && (GetExType(iExNumber) & 1) == 0)
 					{
 						continue;

@@ -37,12 +37,13 @@ namespace Mivilor
 						Engine.Run(float.Parse(sWords[1], CultureInfo.InvariantCulture));
 						return "waited " + sWords[1] + " s" + (Engine.bQuit ? ", the program has quit" : "");
 					case "call":
-						return Call(sWords[1], sWords[2], sLine.Trim().Split(' ', 4).Length > 3 ? sLine.Trim().Split(' ', 4)[3] : "");
+						return Call(sWords[1], sWords[2], sWords.Length > 3 ? sWords[3] : "");
 					case "set":
 						string[] sParts = sLine.Trim().Split(' ', 3);
 						return Set(sParts[1], sParts.Length > 2 ? sParts[2] : "");
 					case "get":
-						return sWords[1] + ": " + Value(Find(sWords[1])) + (Find(sWords[1]).activeInHierarchy ? " (active)" : " (hidden)");
+						GameObject goFound = Find(sWords[1]);
+						return sWords[1] + ": " + Value(goFound) + (goFound.activeInHierarchy ? " (active)" : " (hidden)");
 					case "click":
 						Input.SetMouseButtonDown(1);
 						Engine.Frame();

@@ -95,15 +95,21 @@ public class ExerciseTests
 	{
 		using (App app = App.Licensed(6, true))
 		{
-			app.Get<dbSrt>().dbManager.QueryGeneric("insert into tbl_srt values (0, 2, 0, 100000, 'Sit up straight')");
-			Assert.Contains("\"" + parser.Txt("_HELP_1") + "\"", app.Run("get translator_help/txtHelp1"));
-			app.Run("call helpPlayer SetPlayerState 1", "wait 2");
+			string sHelp1 = "\"" + parser.Txt("_HELP_1") + "\"";
+			Assert.Contains(sHelp1, app.Run("get translator_help/txtHelp1"));
+			// downloaded in about 1 s, then the shipped subtitles: _HELP_1 for 1.2 s, then _HELP_2
+			app.Run("call helpPlayer SetPlayerState 1", "wait 1.75");
 			Assert.True(File.Exists(Path.Combine(app.sData, "002_high.mp4")));
-			Assert.Contains("\"Sit up straight\"", app.Run("get helpPlayer/txtSrt"));
+			Assert.Contains(sHelp1, app.Run("get helpPlayer/txtSrt"));
+			app.Run("wait 1");
+			Assert.Contains("\"" + parser.Txt("_HELP_2") + "\"", app.Run("get helpPlayer/txtSrt"));
 			app.Run("set helpPlayer/sldVolume 0.5", "call helpPlayer SaveVolume", "wait 5");
 			Assert.Equal(500, PlayerPrefs.GetInt("HelpVolume"));
 			Assert.Contains("\"\"", app.Run("get helpPlayer/txtSrt"));
 			Assert.Contains("(active)", app.Run("get helpPlayer/goText"));
+			app.Run("call settings SelectLanguage2 1", "call helpPlayer SetPlayerState 1", "wait 1.75");
+			Assert.NotEqual(sHelp1, "\"" + parser.Txt("_HELP_1") + "\"");
+			Assert.Contains("\"" + parser.Txt("_HELP_1") + "\"", app.Run("get helpPlayer/txtSrt"));
 		}
 	}
 }

@@ -298,6 +298,7 @@ public class notifications : MonoBehaviour
                 if ((dtSuspendTime.AddMinutes(9) < System.DateTime.Now) && ((2 == globals.iProgramState) || (3 == globals.iProgramState) || (5 == globals.iProgramState) || (6 == globals.iProgramState) || (7 == globals.iProgramState)))
                 {
                     globals.iProgramState = 4;
+                    globals.iNotifyCount = 3;
                     vPlayer.SetPlayerState(3);
                 }
             }

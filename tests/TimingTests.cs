@@ -27,10 +27,14 @@ public class TimingTests
 			app.Run("focus on");
 			Assert.Equal(iClears + 1, app.Printed().Split("NotifyClear").Length);
 			Assert.Equal(4, globals.iProgramState);
-			app.Run("call timing SkipNow");
-			globals.iNotifyCount = 1;
+			// the toast nudges every 10 s until the timing screen is left
 			app.Run("wait 1");
-			Assert.Contains("plugintest: NotifyEn()", app.Printed());
+			Assert.Equal(2, app.Printed().Split("NotifyEn()").Length);
+			app.Run("wait 10");
+			Assert.Equal(3, app.Printed().Split("NotifyEn()").Length);
+			app.Run("call MenuHandler select 3", "wait 20");
+			Assert.Equal(3, app.Printed().Split("NotifyEn()").Length);
+			app.Run("call timing SkipNow");
 		}
 	}
 

@@ -43,7 +43,8 @@ namespace Mivilor
 						return Set(sParts[1], sParts.Length > 2 ? sParts[2] : "");
 					case "get":
 						GameObject goFound = Find(sWords[1]);
-						return sWords[1] + ": " + Value(goFound) + (goFound.activeInHierarchy ? " (active)" : " (hidden)");
+						Selectable sel = goFound.GetComponent<Selectable>();
+						return sWords[1] + ": " + Value(goFound) + (goFound.activeInHierarchy ? " (active)" : " (hidden)") + (null != sel && !sel.interactable ? " (not clickable)" : "");
 					case "click":
 						Input.SetMouseButtonDown(1);
 						Engine.Frame();
@@ -154,7 +155,7 @@ namespace Mivilor
 			{
 				go.GetComponent<Text>().text = sValue;
 			}
-			Engine.Frame();
+			// as a control's change calls its handler first: the next command runs the frame
 			return "set " + sPath + " = " + Value(go);
 		}
 

@@ -17,7 +17,7 @@ namespace Mivilor
 		{
 			{ "exloader", "lrPrograms" }, { "favourites", "lrPrograms" }, { "translator_programs", "lrPrograms" },
 			{ "gui_programsP", "lrPrograms" }, { "gui_programs_groups", "lrPrograms" }, { "gui_programs", "lrPrograms" },
-			{ "exiconhandler", "lrPrograms" }, { "exinstructions", "lrPrograms" }, { "scrollpass", "lrPrograms" },
+			{ "exinstructions", "lrPrograms" }, { "scrollpass", "lrPrograms" },
 			{ "areaScaler", "lrPrograms" },
 			{ "gui_play_multiple", "lrTiming" }, { "gui_move_reminder", "lrTiming" }, { "translatorTiming", "lrTiming" },
 			{ "gui_statistics", "lrStatistics" }, { "translator_statistics", "lrStatistics" },
@@ -57,7 +57,8 @@ namespace Mivilor
 			// shown only when the program is quitting
 			dLayers["goExiting"].SetActive(false);
 			List<Type> lTypes = new List<Type>(asmScripts.GetTypes());
-			lTypes.RemoveAll(t => !typeof(MonoBehaviour).IsAssignableFrom(t) || t.IsAbstract);
+			// each tile has its own exiconhandler
+			lTypes.RemoveAll(t => !typeof(MonoBehaviour).IsAssignableFrom(t) || t.IsAbstract || typeof(exiconhandler) == t);
 			// dbUser first: the settings are loaded before the screens start
 			lTypes.Sort((a, b) => (typeof(dbUser) == b).CompareTo(typeof(dbUser) == a));
 			foreach (Type type in lTypes)
@@ -73,17 +74,21 @@ namespace Mivilor
 			List<Component> lComponents = new List<Component>(dInstances.Values);
 			lComponents.Remove(Get<validator>());
 			exloader ex = Get<exloader>();
+			List<downloadIconHandler> lTileIcons = new List<downloadIconHandler>();
 			for (int i = 1; i <= 50; i++)
 			{
 				GameObject goButton = Child(ex.gameObject, "exButton" + i);
 				goButton.AddComponent<Button>();
-				lComponents.Add(goButton.AddComponent<downloadIconHandler>());
-				Child(goButton, "exButton" + i + "Play").AddComponent<Button>();
+				lTileIcons.Add(goButton.AddComponent<downloadIconHandler>());
+				exiconhandler eih = goButton.AddComponent<exiconhandler>();
+				eih.btnPlay = Child(goButton, "exButton" + i + "Play").AddComponent<Button>();
+				eih.btnAddFav = Child(goButton, "exButton" + i + "Fav").AddComponent<Button>();
+				eih.btnRmFav = Child(goButton, "exButton" + i + "RmFav").AddComponent<Button>();
 				Child(goButton, "ExLabel" + i).AddComponent<Text>();
 				Child(goButton, "imgDownload" + i).AddComponent<Image>();
 				Child(goButton, "exButtonPlayLabel" + i).AddComponent<Text>();
-				Child(goButton, "exButtonFavLabel" + i).AddComponent<Text>();
-				Child(goButton, "exButtonRmFavLabel" + i).AddComponent<Text>();
+				Child(eih.btnAddFav.gameObject, "exButtonFavLabel" + i).AddComponent<Text>();
+				Child(eih.btnRmFav.gameObject, "exButtonRmFavLabel" + i).AddComponent<Text>();
 				Child(goButton, "imgHoverBorder" + i).AddComponent<Image>();
 				typeof(exloader).GetField("exButton" + i).SetValue(ex, goButton.GetComponent<Button>());
 			}
@@ -96,16 +101,24 @@ namespace Mivilor
 			dep.goDepartment = Prefab(dep.gameObject, "goDepartment");
 			dep.goDepartmentR = Prefab(dep.gameObject, "goDepartmentR");
 
+			lComponents.AddRange(lTileIcons);
 			foreach (Component c in lComponents)
 			{
 				Fill(c);
 			}
+			// a tile's download icon follows exloader, not the download-all button
+			lTileIcons.ForEach(dih => dih.goButton = null);
 
 			// shown only when a newer version is published
 			Get<upgrade>().goUpdateIcon.SetActive(false);
 
 			// one validator for each time field of settings
 			settings set = Get<settings>();
+			SettingOwnTimes sot = Get<SettingOwnTimes>();
+			for (int i = 1; i <= 8; i++)
+			{
+				typeof(SettingOwnTimes).GetField("tglOwnTime" + i).SetValue(sot, typeof(settings).GetField("tglTimingOwn" + i).GetValue(set));
+			}
 			for (int i = 0; i < sTimeFields.Length; i++)
 			{
 				validator val = 0 == i ? Get<validator>() : Child(dLayers["lrSettings"], "validator").AddComponent<validator>();

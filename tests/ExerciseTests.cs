@@ -16,6 +16,11 @@ public class ExerciseTests
 	{
 		using (App app = App.Licensed(2))
 		{
+			// SettingOwnTimes keeps the last ticked own time ticked
+			app.Run("set settings/tglTimingOwn3 on", "wait 0.1", "set settings/tglTimingOwn1 off", "wait 0.1");
+			Assert.Contains("(not clickable)", app.Run("get SettingOwnTimes/tglOwnTime3"));
+			app.Run("set settings/tglTimingOwn5 on", "wait 0.1");
+			Assert.DoesNotContain("(not clickable)", app.Run("get settings/tglTimingOwn3"));
 			app.Run("set settings/tglTiming60 off", "set settings/tglTiming30 on", "call settings SettingsChange");
 			app.Run("set settings/txtTimingBegin 7.30", "set settings/txtTimingEnd 25.00", "wait 1");
 			Assert.Equal("7.30", globals.sSettingsTimingBegin);
@@ -42,7 +47,13 @@ public class ExerciseTests
 			Assert.Contains("(active)", app.Run("get exButton3Play"));
 			app.Run("wait 0.1");
 			Assert.Equal("exGuideImage_Sit_Stand", app.Get<exinstructions>().imgTarget.sprite.name);
-			app.Run("call exloader exClick 1", "wait 60");
+			downloadIconHandler dihFirst = app.Get<exloader>().exButton1.GetComponent<downloadIconHandler>();
+			app.Run("call exloader exClick 1");
+			Assert.True(dihFirst.goDownload.activeSelf);
+			Assert.Equal("0%", dihFirst.txtPercentage.text);
+			Assert.True(app.Get<exloader>().exButton15.GetComponent<downloadIconHandler>().goArrow.activeSelf);
+			app.Run("wait 60");
+			Assert.False(dihFirst.goDownload.activeSelf);
 			Assert.Equal(14, Directory.GetFiles(app.sData, "2*.mp4").Length);
 			Assert.Contains("GET /data/3.7/216_", app.Printed());
 			Assert.Contains("(hidden)", app.Run("get imgDownload1"));
@@ -57,9 +68,13 @@ public class ExerciseTests
 	{
 		using (App app = App.Licensed(3))
 		{
-			app.Run("call exloader hoverButtonsOn 2", "call favourites FavSelected", "wait 1");
-			Assert.Contains("(active)", app.Run("get exiconhandler/btnRmFav"));
-			Assert.Contains("(hidden)", app.Run("get exiconhandler/btnAddFav"));
+			app.Run("call exloader hoverButtonsOn 2");
+			Assert.Contains("(active)", app.Run("get exButton2Fav"));
+			app.Run("call favourites FavAddSelected", "wait 1");
+			Assert.Contains("(active)", app.Run("get exButton2RmFav"));
+			Assert.Contains("(hidden)", app.Run("get exButton2Fav"));
+			app.Run("call exloader hoverButtonsOff");
+			Assert.Contains("(hidden)", app.Run("get exButton2RmFav"));
 			app.Run("call exloader ShowFavourites False");
 			Assert.Contains("\"" + parser.Txt("EX_102") + "\" (active)", app.Run("get ExLabel1"));
 			Assert.Equal("102", app.Get<dbUser>().dbManager.QueryGeneric("select favourites from tbl_settings").rows[0]["favourites"]);
@@ -82,9 +97,8 @@ public class ExerciseTests
 			Assert.Equal(3, Views(app, 1));
 			Assert.True(File.Exists(Path.Combine(app.sData, iFirst + ".mp4")));
 			Assert.False(app.Get<vplayer>().player.isPlaying);
-			globals.bGuiSmallScreen = true;
-			app.Get<volume>().tglMuteBig.isOn = true;
-			app.Run("call volume MuteClick");
+			app.Run("set volume/tglMute on", "call volume MuteClick", "wait 1");
+			Assert.Contains("on", app.Run("get volume/tglMute"));
 			Assert.True(globals.bMute);
 			Assert.Equal(0f, app.Get<volume>().aSourceSpeak.volume);
 		}

@@ -27,6 +27,8 @@ public class ScreenTests
 			app.Run("call MenuHandler select 7", "wait 1");
 			Assert.Equal(-1, Application.targetFrameRate);
 			Assert.Contains("(active)", app.Run("get MenuPlayerBig"));
+			app.Run("set volume/tglMuteBig on", "call volume MuteClick");
+			Assert.True(globals.bMute);
 		}
 	}
 
@@ -35,7 +37,7 @@ public class ScreenTests
 	{
 		using (App app = App.Licensed(3))
 		{
-			app.Run("set gui_text_mirror/txtSource hello", "set gui_toggle_mirror/tglSource on", "set toggleHider/tgl on", "set buttonTextChanger on");
+			app.Run("set gui_text_mirror/txtSource hello", "set gui_toggle_mirror/tglSource on", "set toggleHider/tgl on", "set buttonTextChanger on", "wait 0.1");
 			Assert.Equal("hello", app.Get<gui_text_mirror>().txtTarget.text);
 			Assert.True(app.Get<gui_toggle_mirror>().tglTarget.isOn);
 			Assert.True(app.Get<toggleHider>().GetComponent<UnityEngine.UI.Image>().enabled);

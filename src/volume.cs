@@ -48,6 +48,8 @@ public class volume : MonoBehaviour
 
     void Start () 
     {
+		AudioSlider.value=globals.iVolume/1000f;
+		AudioSliderBig.value=globals.iVolume/1000f;
     }
 
     public void MuteClick()

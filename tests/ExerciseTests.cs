@@ -11,6 +11,11 @@ public class ExerciseTests
 		return (int)app.Get<dbUser>().dbManager.QueryGeneric("select count(*) as n from tbl_views where status = " + iStatus).rows[0]["n"];
 	}
 
+	static int Volume(App app)
+	{
+		return (int)app.Get<dbUser>().dbManager.QueryGeneric("select volume from tbl_settings").rows[0]["volume"];
+	}
+
 	[Fact]
 	public void SettingsAreSavedAndShownAgainAtTheNextStart()
 	{
@@ -97,6 +102,14 @@ public class ExerciseTests
 			Assert.Equal(3, Views(app, 1));
 			Assert.True(File.Exists(Path.Combine(app.sData, iFirst + ".mp4")));
 			Assert.False(app.Get<vplayer>().player.isPlaying);
+			// the volume is kept in the settings row and put back at the next start
+			app.Run("call vplayer SetPlayerState 1", "set volume/AudioSlider 0.4", "call volume SetVolumeBySlider", "wait 1");
+			Assert.Equal(400, Volume(app));
+			app.Start();
+			app.Run("wait 1", "call MenuHandler select 7", "wait 1");
+			Assert.Contains(": 0.4 ", app.Run("get volume/AudioSlider"));
+			app.Run("call vplayer SetPlayerState 1", "wait 3");
+			Assert.Equal(400, Volume(app));
 			app.Run("set volume/tglMute on", "call volume MuteClick", "wait 1");
 			Assert.Contains("on", app.Run("get volume/tglMute"));
 			Assert.True(globals.bMute);

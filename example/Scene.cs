@@ -20,7 +20,7 @@ namespace Mivilor
 			{ "exinstructions", "lrPrograms" }, { "scrollpass", "lrPrograms" },
 			{ "areaScaler", "lrPrograms" },
 			{ "gui_play_multiple", "lrTiming" }, { "gui_move_reminder", "lrTiming" }, { "translatorTiming", "lrTiming" },
-			{ "gui_statistics", "lrStatistics" }, { "translator_statistics", "lrStatistics" },
+			{ "gui_statistics", "lrStatistics" }, { "translator_statistics", "lrStatistics" }, { "statistics", "lrStatistics" },
 			{ "gui_settings", "lrSettings" }, { "translator_settings", "lrSettings" }, { "SettingOwnTimes", "lrSettings" },
 			{ "validator", "lrSettings" },
 			{ "helpPlayer", "lrHelp" }, { "translator_help", "lrHelp" }, { "gui_help", "lrHelp" }, { "translator_feedback", "lrHelp" },

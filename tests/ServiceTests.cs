@@ -7,20 +7,33 @@ public class ServiceTests
 {
 	const string LIC_STATE = "ABCDEFGHIJKLMNOPQRST1234567890"; // no key: the licence state as a refreshed licence leaves it
 
-	[Fact]
-	public void StatisticsCountTheCompletedViews()
+	// days, total, average and users ("-" when hidden) as the statistics screen shows them
+	static string Shown(App app)
 	{
-		using (App app = App.Licensed(5))
+		statistics st = app.Get<statistics>();
+		return st.txtDays.text + " " + st.txtTotal.text + " " + st.txtAverage.text + " " + (st.txtUsers.gameObject.activeSelf ? st.txtUsers.text : "-");
+	}
+
+	[Fact]
+	public void StatisticsShowTheCompletedViewsOfTheTimeFrame()
+	{
+		using (App app = App.Licensed(3))
 		{
+			app.Run("call dbUser LogView 101 1", "call dbUser LogView 102 1", "call dbUser LogView 103 2");
+			app.Get<dbUser>().dbManager.QueryGeneric("insert into tbl_views values (strftime('%s','now','-40 days'), 104, 1, 'a')");
+			app.Run("call MenuHandler select 5", "wait 0.1");
 			Assert.Contains("txtScaleCap: \"" + parser.Txt("_TIME_FRAME") + "\"", app.Run("show"));
 			Assert.Contains("(hidden)", app.Run("get gui_statistics/tglGroup"));
-			app.Run("call dbUser LogView 101 1", "call dbUser LogView 102 1", "call dbUser LogView 103 2");
-			Assert.Contains("-> 2", app.Run("call dbUser QueryCount 0 4000000000"));
-			Assert.Contains("-> 2", app.Run("call dbCompany QueryTotalCount 0 4000000000"));
-			Assert.Contains("-> 1", app.Run("call dbUser QueryTotalDays 0 4000000000"));
-			Assert.Contains("-> 0", app.Run("call dbCompany QueryCount 0 1"));
-			app.Get<dbUser>().dbManager.QueryGeneric("insert into tbl_views values (strftime('%s','now'), 104, 1, 'a'), (strftime('%s','now'), 105, 1, 'b'), (strftime('%s','now'), 106, 1, 'a')");
-			Assert.Contains("-> 2", app.Run("call dbUser QueryUserCount 0 4000000000"));
+			Assert.Equal("1 2 2.0 -", Shown(app));
+			// company: users too
+			app.Get<dbUser>().dbManager.QueryGeneric("insert into tbl_views values (strftime('%s','now'), 105, 1, 'b'), (strftime('%s','now'), 106, 1, 'a')");
+			app.Run("set gui_statistics/tglOwn off", "set gui_statistics/tglCompany on", "wait 0.1");
+			Assert.Equal("1 4 4.0 2", Shown(app));
+			app.Run("set statistics/ifBegin 1.1.2020", "set statistics/ifEnd 31.12.2020", "call statistics Search");
+			Assert.Equal("0 0 0 0", Shown(app));
+			// 6 months reach the view of 40 days ago; a From that is not a date leaves what is shown
+			app.Run("set statistics/tgl7d off", "set statistics/tgl6m on", "wait 0.1", "set statistics/ifBegin abc", "call statistics Search");
+			Assert.Equal("2 5 2.5 2", Shown(app));
 		}
 	}
 

@@ -111,7 +111,7 @@ public class ExerciseTests
 			app.Run("call vplayer SetPlayerState 1", "wait 3");
 			Assert.Equal(400, Volume(app));
 			app.Run("set volume/tglMute on", "call volume MuteClick", "wait 1");
-			Assert.Contains("on", app.Run("get volume/tglMute"));
+			Assert.Contains(": on ", app.Run("get volume/tglMute"));
 			Assert.True(globals.bMute);
 			Assert.Equal(0f, app.Get<volume>().aSourceSpeak.volume);
 		}

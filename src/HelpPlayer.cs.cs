@@ -233,7 +233,7 @@ public class helpPlayer : MonoBehaviour
 			{
 				SetPlayerState (0);
 			}
-			if (player.frame == (long)player.frameCount && player.frameCount > 0)
+			if (player.frame == (long)player.frameCount - 1 && player.frameCount > 0)
 			{
 				SetPlayerState (0);
 			}

@@ -94,7 +94,7 @@ public class vplayer : MonoBehaviour
 		{
 			SetPlayerState (0);
 		}
-		if (iPlayerState == 1 && player.frame == (long)player.frameCount && player.frameCount > 0)
+		if (iPlayerState == 1 && player.frame == (long)player.frameCount - 1 && player.frameCount > 0)
 		{
 			db.LogView(globals.iSelectedVideo, 1);
 			if (globals.iPlayCount > 1)

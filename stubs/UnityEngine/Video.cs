@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Video: a VideoPlayer plays a file as frames and draws no picture.
 // Prepare reads the file at url: frameCount is its length in KiB (at least 1); while playing the frame
-// advances by one each engine frame; time is frame / 25.
+// advances by one each engine frame, up to the last frame, frameCount - 1; time is frame / 25.
 using System.IO;
 
 namespace UnityEngine.Video
@@ -89,7 +89,7 @@ namespace UnityEngine.Video
 			frame++;
 			if (frame >= (long)frameCount)
 			{
-				frame = isLooping ? 0 : (long)frameCount;
+				frame = isLooping ? 0 : (long)frameCount - 1;
 				isPlaying = isLooping;
 			}
 		}

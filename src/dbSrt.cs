@@ -17,9 +17,9 @@ public class dbSrt : MonoBehaviour {
       			+ globals.iSettingsLanguage.ToString() + " and video = " + iVideo.ToString() + " order by rowid";
               	tmpST = dbManager.QueryGeneric(tmpSQL);
       		print(iCount);
-      		globals.srt_subtitles = new string[200];
-      		globals.srt_begin = new int[200];
-      		globals.srt_end = new int[200];
+      		globals.srt_subtitles = new string[tmpST.rows.Count];
+      		globals.srt_begin = new int[tmpST.rows.Count];
+      		globals.srt_end = new int[tmpST.rows.Count];
               	foreach(SimpleDataRow row in tmpST.rows){
 
       			globals.srt_subtitles[iCount] = row["subtitle"].ToString() ;

@@ -124,6 +124,9 @@ public class ExerciseTests
 		{
 			string sHelp1 = "\"" + parser.Txt("_HELP_1") + "\"";
 			Assert.Contains(sHelp1, app.Run("get translator_help/txtHelp1"));
+			// more than 200 rows for the language
+			app.Get<dbSrt>().dbManager.QueryGeneric("with recursive c(x) as (select 1 union all select x + 1 from c where x < 200) "
+				+ "insert into tbl_srt select 0, 2, 100000 + x, 100001 + x, 'late' from c");
 			// downloaded in about 1 s, then the shipped subtitles: _HELP_1 for 1.2 s, then _HELP_2
 			app.Run("call helpPlayer SetPlayerState 1", "wait 1.75");
 			Assert.True(File.Exists(Path.Combine(app.sData, "002_high.mp4")));

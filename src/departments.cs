@@ -90,6 +90,7 @@ public class departments : MonoBehaviour
                     globals.iProgramState = STATE_PREVIOUS_SELECTION;
                 }
             }
+            www.Dispose();
         }
     }
 
@@ -110,7 +111,7 @@ public class departments : MonoBehaviour
             }
             if ("-" == cDepartments[i])
             {
-                return;
+                break;
             }
             goListItems[i] = AddListItem(cDepartments[i], i);
         }

@@ -89,14 +89,14 @@ public class LicenceTests
 	{
 		using (App app = new App())
 		{
-			PlayerPrefs.SetString("Departments", "a/b/c");
+			PlayerPrefs.SetString("Departments", "a/b/c/-");
 			app.Run("wait 1", "call settings SelectLanguage 2", "call MenuHandler select 10", "wait 1");
 			GameObject[] goItems = Engine.Objects.Where(go => "goDepartment(Clone)" == go.name).ToArray();
 			Assert.Equal(new[] { "a", "b", "c" }, goItems.Select(go => go.transform.Find("Label").GetComponent<UnityEngine.UI.Text>().text));
 			goItems[1].GetComponent<UnityEngine.UI.Toggle>().isOn = true;
 			app.Run("call departments Click", "wait 1");
 			Assert.Equal("b", PlayerPrefs.GetString("Department"));
-			Assert.Equal("a/b/c", PlayerPrefs.GetString("DepartmentsPrev"));
+			Assert.Equal("a/b/c/-", PlayerPrefs.GetString("DepartmentsPrev"));
 			Assert.Contains("[lrSettings]", app.Run("show"));
 		}
 	}

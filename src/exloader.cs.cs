@@ -809,22 +809,22 @@ void Update () {
 
         iQualityPrev = globals.iQuality;
         bQualityH264Prev = globals.bQualityH264;
+        iLanguagePrev = globals.iSettingsLanguage;
 
         SetNames();
         
         if (globals.bFavouritesView) {
             RefreshFavourites();
         } else {
-            iLanguagePrev = globals.iSettingsLanguage;
             LoadImages(iSelectedGroup);
+        }
 
-	        int iCount;
-            // hover button language names
-            for (iCount = 0; iCount < 50; iCount++) {
-		        LabelsPlay[iCount].text = parser.Txt("_START_VIDEO").ToUpper();
-		        LabelsFav[iCount].text = parser.Txt("_ADD_TO_FAVOURITES").ToUpper();
-		        LabelsRmFav[iCount].text = parser.Txt("_REMOVE_FROM_FAVOURITES").ToUpper();
-            }            
+        int iCount;
+        // hover button language names
+        for (iCount = 0; iCount < 50; iCount++) {
+            LabelsPlay[iCount].text = parser.Txt("_START_VIDEO").ToUpper();
+            LabelsFav[iCount].text = parser.Txt("_ADD_TO_FAVOURITES").ToUpper();
+            LabelsRmFav[iCount].text = parser.Txt("_REMOVE_FROM_FAVOURITES").ToUpper();
         }
     }
     

@@ -82,6 +82,9 @@ public class ExerciseTests
 			Assert.Contains("(hidden)", app.Run("get exButton2RmFav"));
 			app.Run("call exloader ShowFavourites False");
 			Assert.Contains("\"" + parser.Txt("EX_102") + "\" (active)", app.Run("get ExLabel1"));
+			// a language change in the favourites view translates the hover labels too
+			app.Run("call settings SelectLanguage2 1", "wait 0.1");
+			Assert.Contains("\"" + parser.Txt("_START_VIDEO").ToUpper() + "\"", app.Run("get exButtonPlayLabel1"));
 			Assert.Equal("102", app.Get<dbUser>().dbManager.QueryGeneric("select favourites from tbl_settings").rows[0]["favourites"]);
 			app.Run("call favourites FavSelected", "call exloader RefreshFavourites", "wait 1");
 			Assert.Equal(0, globals.iFavCount);

@@ -213,9 +213,9 @@ public class dbUser : MonoBehaviour {
       	public void LogView(int ivideo, int iStatus){
       		string tmpSQL = "";
 
-              	tmpSQL = "INSERT INTO tbl_views(timestamp, video, status) VALUES(strftime('%s','now'), " + ivideo.ToString() + ", " + iStatus.ToString() + ")";
+              	tmpSQL = "INSERT INTO tbl_views(timestamp, video, status, userkey) VALUES(strftime('%s','now'), " + ivideo.ToString() + ", " + iStatus.ToString() + ", ?)";
 
-              	dbManager.QueryGeneric(tmpSQL);
+              	dbManager.QueryGeneric(tmpSQL, globals.sSettingsUserCode);
               	dbManager.Close();
 		File.Copy(Application.persistentDataPath + "/user.db", Application.persistentDataPath + "/user2.db", true);
               	dbManager.Initialize(true);
@@ -447,12 +447,14 @@ public class dbUser : MonoBehaviour {
 
               	if (www.isNetworkError || www.isHttpError) {
                   		Debug.Log(www.error);
+                  		www.Dispose();
               	}
               	else {
               		sendData = www.downloadHandler.text;
-              		if("OK" == sendData.Substring(0,2)){
+              		www.Dispose();
+              		if(sendData.StartsWith("OK")){
               			Debug.Log("LastView succeed:" + sendData);
-              			int.TryParse(sendData.Substring(3), out iLastview);
+              			int.TryParse(sendData.Substring(System.Math.Min(3, sendData.Length)), out iLastview);
               			Debug.Log("iLastview:" + iLastview.ToString());
               		}
               		else{
@@ -488,6 +490,7 @@ public class dbUser : MonoBehaviour {
               				Debug.Log("Upload failed!:" + sendData);
           				}
                       		}
+                      		www.Dispose();
               		}
                       	yield return new WaitForSeconds(10800.0f);
 

@@ -25,15 +25,15 @@ public class ServiceTests
 			Assert.Contains("txtScaleCap: \"" + parser.Txt("_TIME_FRAME") + "\"", app.Run("show"));
 			Assert.Contains("(hidden)", app.Run("get gui_statistics/tglGroup"));
 			Assert.Equal("1 2 2.0 -", Shown(app));
-			// company: users too
+			// company: users too, the views logged here under this user's key
 			app.Get<dbUser>().dbManager.QueryGeneric("insert into tbl_views values (strftime('%s','now'), 105, 1, 'b'), (strftime('%s','now'), 106, 1, 'a')");
 			app.Run("set gui_statistics/tglOwn off", "set gui_statistics/tglCompany on", "wait 0.1");
-			Assert.Equal("1 4 4.0 2", Shown(app));
+			Assert.Equal("1 4 4.0 3", Shown(app));
 			app.Run("set statistics/ifBegin 1.1.2020", "set statistics/ifEnd 31.12.2020", "call statistics Search");
 			Assert.Equal("0 0 0 0", Shown(app));
 			// 6 months reach the view of 40 days ago; a From that is not a date leaves what is shown
 			app.Run("set statistics/tgl7d off", "set statistics/tgl6m on", "wait 0.1", "set statistics/ifBegin abc", "call statistics Search");
-			Assert.Equal("2 5 2.5 2", Shown(app));
+			Assert.Equal("2 5 2.5 3", Shown(app));
 		}
 	}
 
@@ -43,10 +43,14 @@ public class ServiceTests
 		using (App app = new App(true))
 		{
 			app.Run("wait 1", "call settings SelectLanguage 2");
-			PlayerPrefs.SetString("Reporting", "https://report.vendor.example");
+			// a reporting server that answers with an empty body: asked again two minutes later
+			PlayerPrefs.SetString("Reporting", "https://report.vendor.example/public/departments.php?");
 			PlayerPrefs.SetInt("ReportingCheck", globals.GetEpoch() + 86400);
 			globals.sSettingsLicCode = LIC_STATE;
 			app.Run("call dbUser LogView 101 1", "wait 130");
+			Assert.Contains("LastView failed!:", app.Log());
+			PlayerPrefs.SetString("Reporting", "https://report.vendor.example");
+			app.Run("wait 120");
 			Assert.Contains("GET /get_ref/ABCDEFGHIJKLMNOPQRST/" + globals.sSettingsUserCode + "/" + globals.sSettingsUserCode + "/- 200", app.Printed());
 			string sUploads = File.ReadAllText(Path.Combine(app.sData, "server", "uploads.log"));
 			Assert.Contains(globals.sSettingsUserCode + " {\"ts\":", sUploads);

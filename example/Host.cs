@@ -39,7 +39,7 @@ namespace Mivilor
 					case "call":
 						return Call(sWords[1], sWords[2], sWords.Length > 3 ? sWords[3] : "");
 					case "set":
-						string[] sParts = sLine.Trim().Split(' ', 3);
+						string[] sParts = sLine.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 						return Set(sParts[1], sParts.Length > 2 ? sParts[2] : "");
 					case "get":
 						GameObject goFound = Find(sWords[1]);

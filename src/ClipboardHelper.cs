@@ -10,7 +10,7 @@ public class ClipboardHelper {
 	{
 		if (m_systemCopyBufferProperty == null)
 		{
-			m_systemCopyBufferProperty = typeof(GUIUtility).GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.NonPublic);
+			m_systemCopyBufferProperty = typeof(GUIUtility).GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
 
 			if (m_systemCopyBufferProperty == null)
 				throw new Exception("Can't access internal member 'GUIUtility.systemCopyBuffer' it may have been removed / renamed");

@@ -980,6 +980,8 @@ public class settings : MonoBehaviour {
 		tglLanguageNo.isOn = (8 == globals.iSettingsLanguage);
 		tglLanguageEe.isOn = (6 == globals.iSettingsLanguage);
 		tglLanguagePl.isOn = (9 == globals.iSettingsLanguage);
+		tglLanguageDe.isOn = (10 == globals.iSettingsLanguage);
+		tglLanguageEs.isOn = (11 == globals.iSettingsLanguage);
         iVisibleLanguage = globals.iSettingsLanguage;
 	}
     

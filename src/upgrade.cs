@@ -33,10 +33,12 @@ public class upgrade : MonoBehaviour
 		if(www.isNetworkError || www.isHttpError) 
 		{
 			Debug.Log(www.error);
+			www.Dispose();
 		}
 		else
 		{
 			sVersionServer=www.downloadHandler.text;
+			www.Dispose();
 			Debug.Log(sVersionServer);
 			// Show results as text
 			string[] a1=sVersionServer.Split(' ');

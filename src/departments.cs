@@ -131,8 +131,8 @@ public class departments : MonoBehaviour
             newElement = Instantiate(goDepartment, Parent);
         }
         newElement.SetActive(true);
-        Text health = newElement.transform.Find("Label").GetComponent<Text>();
-        health.text = sValue;
+        Text txtLabel = newElement.transform.Find("Label").GetComponent<Text>();
+        txtLabel.text = sValue;
 
         return newElement;
     }

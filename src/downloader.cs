@@ -20,7 +20,7 @@ public class downloader : MonoBehaviour
     const int DOWNLOAD_TIMEOUT_TIME = 180;
     const float START_TIMER_INTERVAL_INIT = 200f;
     const float START_TIMER_INTERVAL_RETRY = 28800f;
-    const int STATE_VIDEOPLAYER = 3;
+    const int STATE_PROGRAMS = 3;
 
     string progress;
     Transform loaderParent;
@@ -244,7 +244,7 @@ public class downloader : MonoBehaviour
                     {
                         string fullpath = globals.sDataPath + "/img_end.jpg";
                         Debug.Log(fullpath);
-                        if (((ulong)10) < request.downloadedBytes) //Only if some content
+                        if (10 < request.downloadedBytes) //Only if some content
                         {
                             File.WriteAllBytes(fullpath, request.downloadHandler.data);
                             yield return null;
@@ -270,7 +270,7 @@ public class downloader : MonoBehaviour
 
     void Update()
     {
-        if ((true == isDownload) && (STATE_VIDEOPLAYER != globals.iProgramState)) //if downloading and not forground
+        if ((true == isDownload) && (STATE_PROGRAMS != globals.iProgramState)) //if downloading and not forground
         {
             globals.bDownloadAll = false;
         }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// jobs 8-12: settings, programs, favourites, exercise player, help
+// settings, programs, favourites, exercise player, help
 public class ExerciseTests
 {
 	static int Views(App app, int iStatus)

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// jobs 3-7: registration, licence gate, terms, subscription, departments
+// registration, licence gate, terms, subscription, departments
 public class LicenceTests
 {
 	[Fact]

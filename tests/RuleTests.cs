@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// the rules the jobs rest on: reminder times, time and licence key checks, e-mail check, catalogue and
+// the app's rules: reminder times, time and licence key checks, e-mail check, catalogue and
 // random pool, favourites, settings masks, the settings migration, the texts' parser, a failed download
 public class RuleTests
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// jobs 19-20: screen helpers, small public calls
+// screen helpers, small public calls
 public class ScreenTests
 {
 	[Fact]

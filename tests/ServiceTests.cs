@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// jobs 15-18: statistics, reporting, version check, media upkeep
+// statistics, reporting, version check, media upkeep
 public class ServiceTests
 {
 	const string LIC_STATE = "ABCDEFGHIJKLMNOPQRST1234567890"; // no key: the licence state as a refreshed licence leaves it

@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-// jobs 1-2: start, settings database, language
+// start, settings database, language
 public class StartTests
 {
 	[Fact]

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// jobs 13-14: timing and reminders, quit
+// timing and reminders, quit
 public class TimingTests
 {
 	[Fact]

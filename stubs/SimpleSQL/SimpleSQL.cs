@@ -104,7 +104,7 @@ namespace SimpleSQL
 			{
 				cmd.CommandText = (args != null && args.Length > 0) ? NumberParameters(sSql) : sSql;
 				for (int i = 0; args != null && i < args.Length; i++)
-					cmd.Parameters.AddWithValue("@p" + i.ToString(), args[i] ?? (object) DBNull.Value);
+					cmd.Parameters.AddWithValue("@p" + i.ToString(), args[i] ?? DBNull.Value);
 
 				using (SqliteDataReader reader = cmd.ExecuteReader())
 				{

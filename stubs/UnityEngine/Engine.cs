@@ -191,18 +191,16 @@ namespace UnityEngine
 		{
 			foreach (Behaviour b in lWasActive)
 			{
+				foreach (Coroutine co in lCoroutines)
 				{
-					foreach (Coroutine co in lCoroutines)
+					if (co.owner == b)
 					{
-						if (co.owner == b)
-						{
-							co.bDone = true;
-						}
+						co.bDone = true;
 					}
-					if (b.bAwoken)
-					{
-						Call(b, "OnDisable");
-					}
+				}
+				if (b.bAwoken)
+				{
+					Call(b, "OnDisable");
 				}
 			}
 		}
